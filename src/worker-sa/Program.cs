@@ -54,6 +54,7 @@ namespace worker_sa
             servicos.AddDbContext<SumarioDeAltaDb>(options => options.UseNpgsql(stringConexao));
             servicos.AddScoped<ISumarioDeAltaRepository, SumarioDeAltaRepository>();
             servicos.AddScoped<ISumarioDeAltaService, SumarioDeAltaService>();
+            servicos.AddScoped<ILogResFenretixService, LogResFenretixService>();
             servicos.AddHostedService<Worker>();
         }
     }

@@ -55,6 +55,7 @@ namespace worker_sa
             servicos.AddScoped<ISumarioDeAltaRepository, SumarioDeAltaRepository>();
             servicos.AddScoped<ISumarioDeAltaService, SumarioDeAltaService>();
             servicos.AddScoped<ILogResFenretixService, LogResFenretixService>();
+            servicos.AddHttpClient<IFhirService, FhirService>();
             servicos.AddHostedService<Worker>();
         }
     }

@@ -259,7 +259,7 @@ namespace worker_sa.Repositories
                                                                                       rsp_pac = hsp_pac AND 
                                                                                       rsp_perfil = 'S' AND
                                                                                       rsp_status = 'R' ) )   
-                            ORDER BY tipo_busca, hsp.hsp_dthre", dataIni)
+                            ORDER BY tipo_busca, hsp_dthre", dataIni)
             .AsNoTracking()
             .ToListAsync();
 

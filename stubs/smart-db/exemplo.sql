@@ -36,7 +36,7 @@ INSERT INTO hsp (hsp_pac, hsp_num, hsp_loc, hsp_str_cod, hsp_cnv, hsp_trat_int, 
     (1002, 1, 'L01', 'CLI', 'C01', 'I', NULL, NULL, 'E', NULL, 'E', 'R', NULL, 10, NULL, now() - interval '2 days', now() - interval '1 day', 'Internação em curso.'),
     (1003, 1, 'L01', 'CLI', 'C01', 'T', 'HD', NULL, 'E', NULL, 'E', NULL, 'AMB', 10, NULL, now() - interval '1 day', now() - interval '1 day', 'Sessão de hemodiálise sem intercorrências.'),
     (1004, 1, 'L01', 'CLI', 'C01', 'I', NULL, 'T', 'A', NULL, 'E', 'F', NULL, 10, 10, now() - interval '4 days', now() - interval '1 day', 'Transferido.'),
-    (1005, 1, 'L01', 'CLI', 'C01', 'I', NULL, 'M', 'A', NULL, 'E', 'E', NULL, 20, 20, now() - interval '4 days', now() - interval '1 day', 'Alta clínica.');
+    (1005, 1, 'L01', 'CLI', 'C01', 'I', NULL, 'M', 'A', NULL, 'E', 'E', NULL, 20, 20, now() - interval '3 days', now() - interval '1 day', 'Alta clínica.');
 INSERT INTO cth VALUES
     (1001, 1, 1, 'C01', 'L', now() - interval '1 day'),
     (1002, 1, 1, 'C01', 'A', now() - interval '12 hours'),

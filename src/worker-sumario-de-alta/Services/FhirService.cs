@@ -48,7 +48,8 @@ namespace worker_sa.Services
                     return null;
                 }
 
-                return JsonDocument.Parse(retorno).RootElement.GetProperty("access_token").GetString();
+                using JsonDocument token = JsonDocument.Parse(retorno);
+                return token.RootElement.GetProperty("access_token").GetString();
             }
             catch (Exception e)
             {
@@ -94,7 +95,6 @@ namespace worker_sa.Services
             catch (Exception e)
             {
                 _logger.LogError($"Erro ao enviar o sumário de alta {sumario.IdAtendimentoSistemaOrigem} ao barramento: {e.Message}");
-                statusCode = 0;
                 erro = e.Message;
                 retorno = e.Message;
             }

@@ -55,12 +55,13 @@ namespace worker_sa.Tests
         public async Task AutenticacaoRecusadaNaoEnviaNadaESemAutenticacaoNaoPedeToken()
         {
             using BancoDeTeste banco = new BancoDeTeste();
+            Func<HttpRequestMessage, string, HttpResponseMessage> padrao = banco.Barramento.Responder;
             banco.Barramento.Responder = (requisicao, corpo) => BarramentoDeTeste.Json(HttpStatusCode.Unauthorized, "{}");
             await banco.ExecutarCiclo();
             Assert.Single(banco.Barramento.Requisicoes);
             Assert.Empty(banco.Consultar("SELECT 1 FROM res_fenretix"));
 
-            banco.Barramento.Responder = new BarramentoDeTeste().Responder;
+            banco.Barramento.Responder = padrao;
             banco.Barramento.Requisicoes.Clear();
             banco.Executar("UPDATE pin SET pin_valor = 'N' WHERE pin_config = 'AUTENTICACAO'; UPDATE hsp SET hsp_rel_alta_evolucao = 'Enviado por {{USUARIO}}' WHERE hsp_pac = 1003");
             await banco.ExecutarCiclo();
@@ -73,8 +74,9 @@ namespace worker_sa.Tests
         public async Task BarramentoForaDoArDeixaCadaSumarioEmR()
         {
             using BancoDeTeste banco = new BancoDeTeste();
+            Func<HttpRequestMessage, string, HttpResponseMessage> padrao = banco.Barramento.Responder;
             banco.Barramento.Responder = (requisicao, corpo) => requisicao.RequestUri.AbsolutePath == "/auth"
-                ? BarramentoDeTeste.Json(HttpStatusCode.OK, "{\"access_token\":\"token-1\"}")
+                ? padrao(requisicao, corpo)
                 : throw new HttpRequestException("Conexão recusada");
             await banco.ExecutarCiclo();
 

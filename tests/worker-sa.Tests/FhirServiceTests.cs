@@ -71,6 +71,17 @@ namespace worker_sa.Tests
         }
 
         [Fact]
+        public async Task ConvenioSemParametrosDeIntegracaoPulaSoOSeuSumario()
+        {
+            using BancoDeTeste banco = new BancoDeTeste();
+            banco.Executar("INSERT INTO cnv VALUES ('C02', 'N'); INSERT INTO cnv_parm VALUES ('C02', 'INTEGRACAO_RES', '2'); UPDATE hsp SET hsp_cnv = 'C02' WHERE hsp_pac = 1001; UPDATE cth SET cth_cnv_cod = 'C02' WHERE cth_pac_reg = 1001");
+            await banco.ExecutarCiclo();
+
+            Assert.Equal(new[] { "1004 R", "1005 E", "1002 S", "1003 S" }, banco.Consultar("SELECT rsp_pac, rsp_status FROM res_fenretix ORDER BY rsp_num").Select(l => string.Join(" ", l)));
+            Assert.DoesNotContain(banco.Barramento.Envios, e => e.Contains("\"1001.1.1\""));
+        }
+
+        [Fact]
         public async Task BarramentoForaDoArDeixaCadaSumarioEmR()
         {
             using BancoDeTeste banco = new BancoDeTeste();

@@ -106,7 +106,7 @@ namespace worker_sa.Services
                 if (pinsPorUin.Count == 0)
                 {
                     _logger.LogWarning($"Não foram encontradas configurações para o convênio com cnv_parm = {sa.CnvParmValor}");
-                    return;
+                    continue;
                 }
 
                 

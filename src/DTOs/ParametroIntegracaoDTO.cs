@@ -12,7 +12,7 @@ namespace worker_sa.DTOs
         public string PinIntCod { get; set; }
 
         [Column("pin_config")]
-        public string PingConfig { get; set; }
+        public string PinConfig { get; set; }
 
         [Column("pin_valor")]
         public string PinValor { get; set; }

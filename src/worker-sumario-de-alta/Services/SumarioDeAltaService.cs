@@ -98,7 +98,7 @@ namespace worker_sa.Services
                 var pinsPorUin = listaPin
                     .Where(p => p.UinCod == uinCod)
                     .ToDictionary(
-                        p => p.PingConfig.Trim(),
+                        p => p.PinConfig.Trim(),
                         p => p.PinValor,
                         StringComparer.OrdinalIgnoreCase 
                     );

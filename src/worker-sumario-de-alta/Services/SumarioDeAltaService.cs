@@ -115,9 +115,8 @@ namespace worker_sa.Services
                 if (valido)
                 {
                     string oId = pinsPorUin.GetValueOrDefault("OID", "");
-                    var containerIdPIN = pinsPorUin.GetValueOrDefault("SA_NAO_ESTRUTURADA", "");
-                    string? occurrenceTemplate = await _repositorioSumarioDeAlta.BuscarIdTemplate(containerIdPIN);
-                    string idTemplateSA = occurrenceTemplate ?? "a51b8d01eac94f2f9d83f96fa80366a7"; //valor default a ser substituido pelo template effective
+                    string versaoTemplate = pinsPorUin.GetValueOrDefault("SA_NAO_ESTRUTURADA", "");
+                    string idTemplateSA = await _repositorioSumarioDeAlta.BuscarIdTemplate(versaoTemplate) ?? "a51b8d01eac94f2f9d83f96fa80366a7"; //valor default a ser substituido pelo template effective
 
                     //Definir de-para de Alta
                     definirTipoDeAlta(sa.HspTpa, out codTipoAltaAtendimento, out descTipoAltaAtendimento);

@@ -29,7 +29,7 @@ namespace worker_sa.Repositories
 
         public async Task<EmpresaDTO> BuscarEmpresa(string gccCod)
         {
-            var resultado = await _context.Set<EmpresaDTO>()
+            return await _context.Set<EmpresaDTO>()
                             .FromSqlRaw(@"
                                  SELECT emp.emp_cnes
                                    FROM gcc 
@@ -38,9 +38,6 @@ namespace worker_sa.Repositories
                                    WHERE 	 	 	 
                                        ( gcc.gcc_cod = {0} ) ", gccCod)
                             .FirstOrDefaultAsync();
-
-
-            return resultado;
         }
 
         public Task<DateTime> BuscarDataInicial()
@@ -97,7 +94,7 @@ namespace worker_sa.Repositories
 
         public async Task<List<SumarioDeAltaDTO>> ObterSumariosDeAlta(DateTime dataIni)
         {
-            var msg = await _context.Set<SumarioDeAltaDTO>()
+            return await _context.Set<SumarioDeAltaDTO>()
             .FromSqlRaw(@"
                           SELECT    
 		                            'INTERNACAO'   tipo_busca, 
@@ -262,13 +259,11 @@ namespace worker_sa.Repositories
                             ORDER BY tipo_busca, hsp_dthre", dataIni)
             .AsNoTracking()
             .ToListAsync();
-
-            return msg;
         }
 
         public async Task<List<AlergiaDTO>> ObterAlergias(int hspPac, short hspNum)
         {
-            var msg = await _context.Set<AlergiaDTO>()
+            return await _context.Set<AlergiaDTO>()
             .FromSqlRaw(@"
                                  SELECT    
                                        app_gravidade, app_status, app_confirmacao, 
@@ -291,13 +286,11 @@ namespace worker_sa.Repositories
                                        ( app_pac_reg = {0} ) AND
                                        ( app_hsp_num = {1} )  ", hspPac, hspNum)
               .ToListAsync();
-
-            return msg;
         }
 
         public async Task<List<ProblemaDiagnosticoDTO>> ObterProblemasDiagnosticos(int hspPac, short hspNum)
         {
-            var msg = await _context.Set<ProblemaDiagnosticoDTO>()
+            return await _context.Set<ProblemaDiagnosticoDTO>()
             .FromSqlRaw(@"
                                  SELECT cid_cod, pdg_dthr_reg, cid_nome, pdg_stat, pdg_tip, pdg_proced, pdg_principal, pdg_diag_periodo
                                    FROM pdg 
@@ -306,22 +299,18 @@ namespace worker_sa.Repositories
                                        ( pdg_pac = {0} ) AND
                                        ( pdg_hsp = {1} )  ", hspPac, hspNum)
              .ToListAsync();
-
-            return msg;
         }
 
         public async Task<List<ParametroIntegracaoDTO>> BuscarParametrosIntegracao()
         {
 
-            var msg = await _context.Set<ParametroIntegracaoDTO>()
+            return await _context.Set<ParametroIntegracaoDTO>()
             .FromSqlRaw(@"
                                  SELECT pin_config, pin_valor, pin_int_cod, pin_gcc_cod, uin_cod
 							        FROM pin
 							        INNER JOIN uin on ( uin.uin_its_cod = pin.pin_int_cod AND uin.uin_gcc_cod = pin.pin_gcc_cod )	
 							        where uin_its_cod = 'RESFENRETIX' AND uin_ativo = 'S'")
             .ToListAsync();
-
-            return msg;
         }
 
         public async Task<string> BuscarIdTemplate(string versao)
@@ -333,20 +322,17 @@ namespace worker_sa.Repositories
                 versaoNumero = parsedVersao;
             }
 
-            var msg = await _context.TemplatesFenretix
+            return await _context.TemplatesFenretix
             .Where(x => x.TpPinIntCod == "RESFENRETIX" &&
                         x.TpPinConfig == "SA_NAO_ESTRUTURADA" &&
                         x.TpVersao == versaoNumero)
             .Select(t => t.TpTemplate)
             .FirstOrDefaultAsync();
-
-
-            return msg;
         }
 
         public async Task<List<MedicamentoDTO>> ObterMedicamentos(int hspPac, short hspNum)
         {
-            var msg = await _context.Set<MedicamentoDTO>()
+            return await _context.Set<MedicamentoDTO>()
             .FromSqlRaw(@"
                                  SELECT psc_pac, psc_hsp, psc_num, psc_tip, bul_catmat_cod, 
                                         psv_crm, psv_cpf, psv_nome, psc_med, psc_dhini, psc_dur_trat,
@@ -372,15 +358,12 @@ namespace worker_sa.Repositories
                                        ( psc_hsp = {1} ) AND
                                        ( psc_stat <> 'S' ) ", hspPac, hspNum)
             .ToListAsync();
-
-
-            return msg;
         }
 
 
         public async Task<List<PlanoCuidadoDTO>> ObterPlanoCuidados(int hspPac, short hspNum)
         {
-            var msg = await _context.Set<PlanoCuidadoDTO>()
+            return await _context.Set<PlanoCuidadoDTO>()
             .FromSqlRaw(@"
                                  SELECT dpd_descr, dpd_tipo_cons_res, dpd_conduta_status
                                    FROM pdg 
@@ -389,13 +372,11 @@ namespace worker_sa.Repositories
                                        ( pdg_pac = {0} ) AND
                                        ( pdg_hsp = {1} )  ", hspPac, hspNum)
             .ToListAsync();
-
-            return msg;
         }
 
         public async Task<List<ProcedimentoDTO>> ObterProcedimentosInternacao(int cthPac, short cthHsp, int cthNum)
         {
-            var msg = await _context.Set<ProcedimentoDTO>()
+            return await _context.Set<ProcedimentoDTO>()
              .FromSqlRaw(@"
                                   SELECT    
 		                                 smm_tpcod,
@@ -427,13 +408,11 @@ namespace worker_sa.Repositories
                                          ( cth_hsp_num = {1} ) AND
                                          ( cth_num = {2} )", cthPac, cthHsp, cthNum)
              .ToListAsync();
-
-            return msg;
         }
 
         public async Task<List<EspecialidadeDTO>> ObterEspecialidadesMedicas(int psvCod)
         {
-            var msg = await _context.Set<EspecialidadeDTO>()
+            return await _context.Set<EspecialidadeDTO>()
              .FromSqlRaw(@"
                                  SELECT esm.esm_default, esp_cbo_tiss_3
                                    FROM esm 
@@ -441,13 +420,11 @@ namespace worker_sa.Repositories
                                    WHERE 	 	 	 
                                        ( esm.esm_med = {0} ) ", psvCod)
              .ToListAsync();
-
-            return msg;
         }
 
         public async Task<List<ProcedimentoDTO>> ObterProcedimentosTam(int hspPac, short hspNum)
         {
-            var msg = await _context.Set<ProcedimentoDTO>()
+            return await _context.Set<ProcedimentoDTO>()
              .FromSqlRaw(@"
                                      SELECT    
                                          smm_tpcod,
@@ -473,8 +450,6 @@ namespace worker_sa.Repositories
                                          ( hsp_pac = {0} ) AND
                                          ( hsp_num = {1} ) ", hspPac, hspNum)
              .ToListAsync();
-
-            return msg;
         }
     }
 }

@@ -54,9 +54,8 @@ namespace worker_sa.Entity
             Database = dataBase;
         }
 
-        private static string OfDecrypt(string encryptedString)
+        private static string OfDecrypt(string encrypted)
         {
-            string encrypted = encryptedString;
             string key = "CHAVE_PLACEHOLDER";
             string result = "";
             int keyPosition = 1;

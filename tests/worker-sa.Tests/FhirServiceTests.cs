@@ -58,8 +58,8 @@ namespace worker_sa.Tests
             Func<HttpRequestMessage, string, HttpResponseMessage> padrao = banco.Barramento.Responder;
             banco.Barramento.Responder = (requisicao, corpo) => BarramentoDeTeste.Json(HttpStatusCode.Unauthorized, "{}");
             await banco.ExecutarCiclo();
-            Assert.Single(banco.Barramento.Requisicoes);
-            Assert.Empty(banco.Consultar("SELECT 1 FROM res_fenretix"));
+            Assert.Empty(banco.Barramento.Envios);
+            Assert.Equal(new[] { "1005 E" }, banco.Consultar("SELECT rsp_pac, rsp_status FROM res_fenretix").Select(l => string.Join(" ", l)));
 
             banco.Barramento.Responder = padrao;
             banco.Barramento.Requisicoes.Clear();

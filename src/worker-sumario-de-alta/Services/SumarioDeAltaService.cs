@@ -278,7 +278,7 @@ namespace worker_sa.Services
                         if (token == null)
                         {
                             _logger.LogWarning("Autenticação FHIR falhou");
-                            return;
+                            continue;
                         }
                         tokensCache[uinCod] = token;
                     }

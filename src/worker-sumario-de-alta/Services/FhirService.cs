@@ -72,7 +72,7 @@ namespace worker_sa.Services
             string status = "R";
             int statusCode = 0;
             string erro;
-            string retorno;
+            string retorno = null;
             try
             {
                 HttpRequestMessage requisicao = new HttpRequestMessage(HttpMethod.Post, parametros.GetValueOrDefault("URL_BARRAMENTO", "").TrimEnd('/') + "/" + idTemplate)
@@ -86,17 +86,18 @@ namespace worker_sa.Services
 
                 using HttpResponseMessage resposta = await _httpClient.SendAsync(requisicao);
                 retorno = await resposta.Content.ReadAsStringAsync();
+                statusCode = (int)resposta.StatusCode;
 
                 IpesResponse ipes = JsonSerializer.Deserialize<BarramentoRetorno>(retorno)?.IpesResponse;
                 status = ipes?.Success == true ? "S" : "R";
-                statusCode = ipes?.StatusCode ?? (int)resposta.StatusCode;
+                statusCode = ipes?.StatusCode ?? statusCode;
                 erro = ipes?.Error?.ToString() ?? string.Join("; ", ipes?.Data?.Issue?.Select(i => i.Diagnostics) ?? []);
             }
             catch (Exception e)
             {
                 _logger.LogError($"Erro ao enviar o sumário de alta {sumario.IdAtendimentoSistemaOrigem} ao barramento: {e.Message}");
                 erro = e.Message;
-                retorno = e.Message;
+                retorno ??= e.Message;
             }
 
             _logger.LogInformation($"Sumário de alta {sumario.IdAtendimentoSistemaOrigem} enviado: status {status} {statusCode} {erro}");
